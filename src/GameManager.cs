@@ -76,7 +76,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     {
         {
             Debug.Log("Coins:" + Hud.Coins);
-            UserData.Coins += Hud.Coins;
+            UserData.coins += Hud.Coins;
             UserData.raceCoins = Hud.Coins;
             UserData.racePoints = Hud.Score;
 

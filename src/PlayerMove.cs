@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using UnityEngine;
 
 /// <summary>
@@ -292,7 +290,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove>
 				IsDamaged = true;
 				// UpdateLife returning false means no life is left, so the partial hit is promoted
 				// to a full block and handled as a death below.
-				if (CharacterManager.Instance.UpdateLife()==true)
+				if (CharacterManager.Instance.UpdateLife(true)==true)
                 {
 					Audio.Instance.BHitSound.audio.Play();
 					Camera.main.GetComponent<SmoothFollow>().ShakeCamera(DamageCameraShakeDistance);
@@ -1116,6 +1114,22 @@ public class PlayerMove : SingletonBehaviour<PlayerMove>
     }
     private void Controls()
     {
+        if (Input.GetKeyDown(KeyCode.LeftArrow))
+        {
+            GoLeft();
+        }
+        if (Input.GetKeyDown(KeyCode.RightArrow))
+        {
+            GoRight();
+        }
+        if (Input.GetKeyDown(KeyCode.UpArrow))
+        {
+            Jump();
+        }
+        if (Input.GetKeyDown(KeyCode.DownArrow))
+        {
+            Down();
+        }
     }
 
 
@@ -1267,6 +1281,21 @@ public class PlayerMove : SingletonBehaviour<PlayerMove>
 			yield return 0;
 		}
 		OnRollEnd();
+	}
+	
+	IEnumerator RotateCharacter()
+	{
+		Quaternion startRotation=CharacterModel.localRotation;
+		Quaternion goalRotation=Quaternion.AngleAxis(90, Vector3.right);
+		float timer =0;
+		while(timer <= 0.5f)
+		{
+			timer += Time.deltaTime;
+			
+			CharacterModel.localRotation = Quaternion.Slerp(startRotation, goalRotation, timer/0.5f);
+			
+			yield return 0;
+		}
 	}
 
     private void OnRollEnd()
