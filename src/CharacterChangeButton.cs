@@ -52,7 +52,7 @@ public class CharacterChangeButton : MenuButton {
 		timeToUnclick = defaultUnclickTime;
 		Mark();
 		Glow.active = true;
-		if(type == ChangeDirection.CD_FORWARD)
+		if(type == ChangeDirection.EAT_FORWARD)
 		{
 			characters.Next();
 		}

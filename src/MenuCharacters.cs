@@ -48,6 +48,7 @@ public class MenuCharacters : SingletonBehaviour<MenuCharacters>
         UserData.OnDataChange += InfoChanged;
 		InfoChanged();
 		currentAnimation = idleAnimationName;
+		Invoke("JumpAnimation", 1f);
 	}
 	
 	void Update () 
