@@ -18,7 +18,7 @@ public static class Host
         Engine.RegisterScene(1, "menu_new2", MenuScene.Build);
         Engine.RegisterScene(2, "game", GameScene.Build);
         Application.LoadLevel(0);
-        Engine.Step();
+        Engine.Run(0.1f);
     }
 
     /// <summary>
@@ -75,11 +75,11 @@ public static class Host
     static string Touch(string name, float dy)
     {
         GameObject target = name == null ? null : GameObject.Find(name);
-        if (target == null)
+        if (target == null || target.collider == null || !target.collider.enabled)
         {
-            return "nothing named " + name + " on the screen";
+            return "nothing named " + name + " to touch on the screen";
         }
-        Vector3 world = target.collider != null ? target.collider.bounds.center : target.transform.position;
+        Vector3 world = target.collider.bounds.center;
         Vector3 point = Camera.main.WorldToScreenPoint(world);
         point.z = 0;
         Input.SetMouse(true, point);

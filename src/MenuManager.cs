@@ -104,6 +104,7 @@ public class MenuManager : SingletonBehaviour<MenuManager> {
 			if(rootElement != null) {
 				rootElement.menuShowHide.Show(); 
 				ActiveElement = rootElement;
+				ActiveElement.previous = rootElement;
 			}
 		}
 		else
