@@ -106,7 +106,8 @@ public static class Host
         screen.AppendLine("scene: " + Application.loadedLevelName);
         foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
         {
-            if (text.renderer != null && text.renderer.enabled && !string.IsNullOrEmpty(text.text))
+            Material material = text.renderer != null ? text.renderer.sharedMaterial : null;
+            if (material != null && text.renderer.enabled && material.color.a > 0 && !string.IsNullOrEmpty(text.text))
             {
                 screen.AppendLine("  " + text.name + ": " + text.text.Replace("\n", " "));
             }

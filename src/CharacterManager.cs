@@ -263,7 +263,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 // refreshed.
                 if (MagnetTimer <= 0)
                 {
-                    Hud.AddPowerUp(powerUp, SingletonBehaviour<GameManager>.Instance.BonusLevelTime);
+                    Hud.AddPowerUp(CollectableManager.PowerUpType.BonusLevel, SingletonBehaviour<GameManager>.Instance.BonusLevelTime);
                     MagnetTimer = SingletonBehaviour<GameManager>.Instance.BonusLevelTime;
                     Magnet.SetActive(true);
                 }
