@@ -157,6 +157,7 @@ public static class MenuScene
         // Achievements: the mission rows on a swiped list with its bar; MenuAchivments also fills the summary.
         MenuSwipeContent swipe = SceneKit.Box("SwipeArea", achievements.transform, new Vector3(-5, 0, 0), new Vector3(3, 6, 0.2f)).AddComponent<MenuSwipeContent>();
         swipe.SwipeTransform = SceneKit.Make("AchievementsList", achievements.transform, new Vector3(1, 0, 0)).transform;
+        swipe.minOffset = 0;
         swipe.barMinOffset = -1;
         swipe.barMaxOffset = 1;
         swipe.BarTransform = Marker("ScrollBar", achievements.transform, new Vector3(7.5f, 0, swipe.barMaxOffset)).transform;

@@ -1611,6 +1611,7 @@ public class PlayerMove : SingletonBehaviour<PlayerMove>
     public void Revive()
     {
         // Reviving spends one diamond upgrade and saves at once.
+        CancelInvoke("QuickRestart");
         UserData.upgradeLevel_diamonds--;
         UserData.Save();
         ImmportalParticles.gameObject.SetActiveRecursively(true);

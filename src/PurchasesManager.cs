@@ -218,13 +218,18 @@ public class PurchasesManager : MonoBehaviour
                     Debug.Log("buy diamonds");
                 }
                 else
+                {
+                    UserData.upgradeLevel_diamonds++;
                     Hud.Revive();
+                }
                 Debug.Log("IMMO");
 			break;
 			
 		}
 		}
         UserData.Save();
-        SingletonBehaviour<MenuAchivments>.Instance.setAchivments();
+        // The achievements page is in the menu only; a diamond bought in the game has none.
+        if (SingletonBehaviour<MenuAchivments>.Instance != null)
+            SingletonBehaviour<MenuAchivments>.Instance.setAchivments();
 	}
 }

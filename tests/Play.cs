@@ -15,6 +15,7 @@ static class Play
         Loader.levelToLoad = 1;
         MenuManager.startElement = null;
         MenuCharacters.chosenPrefab = null;
+        ItemController.diamondlvl = false;
         Hud.Score = 0;
         Hud.Coins = 0;
         GoogleIAB.SetAnswerPaid(false);

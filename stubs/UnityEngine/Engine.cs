@@ -101,6 +101,14 @@ namespace UnityEngine
         // Forgets every object (they then compare == null), the scenes, coroutines, invokes, time, input, in-memory PlayerPrefs, Debug.Lines, Resources.
         public static void Reset()
         {
+            // As at quitting, live objects get OnDisable and OnDestroy first.
+            foreach (GameObject g in gameObjects.ToArray())
+            {
+                if (!g.destroyed && ReferenceEquals(g.transform.parent, null))
+                {
+                    DestroyGameObject(g);
+                }
+            }
             foreach (Object o in all)
             {
                 if (o is GameObject || o is Component)
