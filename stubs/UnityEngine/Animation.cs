@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: Animation, named clips with a length that play, loop and stop (nothing moves).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         [NonSerialized] List<AnimationState> states = new List<AnimationState>();
 
@@ -63,11 +62,6 @@ namespace UnityEngine
             Play(animation);
         }
 
-        public void CrossFade(string animation, float fadeLength)
-        {
-            Play(animation);
-        }
-
         // Stops and rewinds every clip.
         public void Stop()
         {
@@ -86,11 +80,6 @@ namespace UnityEngine
                 s.playing = false;
                 s.time = 0f;
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return states.ToArray().GetEnumerator();
         }
 
         internal void Advance(float dt)

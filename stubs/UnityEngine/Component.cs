@@ -33,11 +33,6 @@ namespace UnityEngine
             set { m_GameObject.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_GameObject.tag == tag;
-        }
-
         public Renderer renderer { get { return m_GameObject.renderer; } }
         public Collider collider { get { return m_GameObject.collider; } }
         public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
@@ -51,10 +46,5 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
     }
 }

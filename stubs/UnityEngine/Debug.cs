@@ -17,11 +17,6 @@ namespace UnityEngine
             Lines.Add(Text(message));
         }
 
-        public static void LogWarning(object message)
-        {
-            Lines.Add(Text(message));
-        }
-
         public static void LogError(object message)
         {
             Lines.Add("Error: " + Text(message));

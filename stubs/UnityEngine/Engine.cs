@@ -98,7 +98,7 @@ namespace UnityEngine
             }
         }
 
-        // Forgets every object (they then compare == null), the scenes, coroutines, invokes, time, input, in-memory PlayerPrefs, Debug.Lines, Resources.
+        // Forgets every object (they then compare == null), the scenes, coroutines, invokes, time, input, in-memory PlayerPrefs, Debug.Lines.
         public static void Reset()
         {
             // As at quitting, live objects get OnDisable and OnDestroy first.
@@ -140,7 +140,6 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Physics.ResetLayerCollisions();
             Debug.Lines.Clear();
-            Resources.Reset();
             Shader.ResetGlobals();
             Random.Reset();
             Screen.width = 800;
@@ -380,18 +379,6 @@ namespace UnityEngine
                 }
             }
             invokes.RemoveAll(e => e.done);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            foreach (InvokeEntry e in invokes)
-            {
-                if (!e.done && ReferenceEquals(e.owner, owner) && (methodName == null || e.methodName == methodName))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         static void RunInvokes()

@@ -79,11 +79,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
-
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -215,22 +210,7 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
             if (activeInHierarchy)
@@ -239,7 +219,7 @@ namespace UnityEngine
                 {
                     if (c is MonoBehaviour && !c.destroyed)
                     {
-                        received |= Messages.Send((MonoBehaviour)c, methodName, value);
+                        received |= Messages.Send((MonoBehaviour)c, methodName, null);
                     }
                 }
             }
@@ -291,18 +271,6 @@ namespace UnityEngine
                 t = t.parent;
             }
             return !rooted || ReferenceEquals(t, null);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject g in Engine.SceneObjects())
-            {
-                if (g.activeInHierarchy && g.tag == tag)
-                {
-                    return g;
-                }
-            }
-            return null;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
         static bool wasHeld;
         static Vector3 m_MousePosition;
 
-        // Host: GetKeyDown(key) and GetKey(key) are true during the next Step only.
+        // Host: GetKeyDown(key) is true during the next Step only.
         public static void PressKey(KeyCode key)
         {
             pendingKeys.Add(key);
@@ -46,9 +46,7 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return m_MousePosition; } }
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && held && !wasHeld; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !held && wasHeld; }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
         Dictionary<string, float> floats = new Dictionary<string, float>();
         Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-        Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public Material(Shader shader)
         {
@@ -25,7 +24,6 @@ namespace UnityEngine
             colors = new Dictionary<string, Color>(source.colors);
             floats = new Dictionary<string, float>(source.floats);
             vectors = new Dictionary<string, Vector4>(source.vectors);
-            textures = new Dictionary<string, Texture>(source.textures);
         }
 
         public Color color
@@ -34,24 +32,15 @@ namespace UnityEngine
             set { SetColor("_Color", value); }
         }
 
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
         public bool HasProperty(string propertyName)
         {
-            return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || vectors.ContainsKey(propertyName) || textures.ContainsKey(propertyName);
+            return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || vectors.ContainsKey(propertyName);
         }
 
         public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
         public Color GetColor(string propertyName) { return colors.TryGetValue(propertyName, out Color c) ? c : Color.clear; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float f) ? f : 0f; }
         public void SetVector(string propertyName, Vector4 vector) { vectors[propertyName] = vector; }
         public Vector4 GetVector(string propertyName) { return vectors.TryGetValue(propertyName, out Vector4 v) ? v : Vector4.zero; }
-        public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-        public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out Texture t) ? t : null; }
     }
 }

@@ -106,22 +106,6 @@ namespace UnityEngine
             return r;
         }
 
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v)
-        {
-            return new Vector4(
-                m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-                m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-                m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-                m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-        }
-
-        public Vector3 MultiplyPoint(Vector3 v)
-        {
-            Vector4 r = this * new Vector4(v.x, v.y, v.z, 1f);
-            float w = r.w == 0f ? 1f : 1f / r.w;
-            return new Vector3(r.x * w, r.y * w, r.z * w);
-        }
-
         public Vector3 MultiplyPoint3x4(Vector3 v)
         {
             return new Vector3(
@@ -137,7 +121,6 @@ namespace UnityEngine
                 m10 * v.x + m11 * v.y + m12 * v.z,
                 m20 * v.x + m21 * v.y + m22 * v.z);
         }
-
 
         public Matrix4x4 inverse
         {

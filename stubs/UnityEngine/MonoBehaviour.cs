@@ -14,24 +14,9 @@ namespace UnityEngine
             Engine.AddInvoke(this, methodName, time);
         }
 
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Engine.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
         }
 
         // Runs to its first yield at once.
@@ -59,11 +44,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             Engine.StopCoroutines(this, c => c.methodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, c => true);
         }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 1 << 2;
 
         // The layer collision matrix of the project's physics settings: layer pairs that never meet.
         static readonly HashSet<int> ignoredLayerPairs = new HashSet<int>();
@@ -36,59 +34,9 @@ namespace UnityEngine
             ignoredLayerPairs.Clear();
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, distance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray)
-        {
-            return Raycast(ray.origin, ray.direction, out RaycastHit hit, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float distance)
-        {
-            return Raycast(ray.origin, ray.direction, out RaycastHit hit, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float distance, int layerMask)
-        {
-            return Raycast(ray.origin, ray.direction, out RaycastHit hit, distance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)

@@ -20,12 +20,6 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        public Vector3 eulerAngles
-        {
-            get { return ToEuler(this); }
-            set { this = Euler(value); }
-        }
-
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -59,16 +53,6 @@ namespace UnityEngine
         {
             // Unity applies z, then x, then y.
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-        }
-
-        public static Quaternion Euler(Vector3 euler)
-        {
-            return Euler(euler.x, euler.y, euler.z);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
         }
 
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -191,40 +175,6 @@ namespace UnityEngine
                 (1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
                 (xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
                 (xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
-        }
-
-
-        static Vector3 ToEuler(Quaternion q)
-        {
-            // Unity's order: the matrix is Ry * Rx * Rz.
-            Vector3 xa = q * Vector3.right;
-            Vector3 ya = q * Vector3.up;
-            Vector3 za = q * Vector3.forward;
-            float m12 = za.y;
-            float ex, ey, ez;
-            float sx = Mathf.Clamp(-m12, -1f, 1f);
-            ex = (float)Math.Asin(sx);
-            if (Math.Abs(sx) < 0.99999f)
-            {
-                ey = (float)Math.Atan2(za.x, za.z);
-                ez = (float)Math.Atan2(xa.y, ya.y);
-            }
-            else
-            {
-                ey = (float)Math.Atan2(-xa.z, xa.x);
-                ez = 0f;
-            }
-            return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-        }
-
-        static float Wrap(float a)
-        {
-            a %= 360f;
-            if (a < 0f)
-            {
-                a += 360f;
-            }
-            return a >= 360f ? 0f : a;
         }
 
         public override bool Equals(object other) { return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w); }

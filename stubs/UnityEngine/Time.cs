@@ -10,6 +10,5 @@ namespace UnityEngine
         public static float time { get { return (float)Engine.time; } }
         public static float timeSinceLevelLoad { get { return (float)Engine.timeSinceLevelLoad; } }
         public static float realtimeSinceStartup { get { return (float)Engine.realtime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 }

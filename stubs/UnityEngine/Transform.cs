@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: Transform, position, rotation and scale in a parent tree.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 m_LocalPosition = Vector3.zero;
         Quaternion m_LocalRotation = Quaternion.identity;
@@ -78,22 +77,10 @@ namespace UnityEngine
             get { return ReferenceEquals(m_Parent, null) ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
+            set { rotation = Quaternion.LookRotation(value, Vector3.up); }
         }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
@@ -143,13 +130,6 @@ namespace UnityEngine
                 }
                 return t;
             }
-        }
-
-        public int childCount { get { return children.Count; } }
-
-        public void SetParent(Transform parent)
-        {
-            SetParent(parent, true);
         }
 
         // With worldPositionStays the world position, rotation and scale are kept, as Unity does.
@@ -227,7 +207,7 @@ namespace UnityEngine
             return children[index];
         }
 
-        public Transform Find(string name)
+        public Transform FindChild(string name)
         {
             Transform t = this;
             foreach (string part in name.Split('/'))
@@ -254,16 +234,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string name)
-        {
-            return Find(name);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToArray().GetEnumerator();
-        }
-
         public Vector3 TransformPoint(Vector3 position)
         {
             return localToWorldMatrix.MultiplyPoint3x4(position);
@@ -274,84 +244,9 @@ namespace UnityEngine
             return worldToLocalMatrix.MultiplyPoint3x4(position);
         }
 
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Rotate(Vector3 eulerAngles)
-        {
-            Rotate(eulerAngles, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulerAngles, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulerAngles);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = m_LocalRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-        }
-
-        public void Rotate(Vector3 axis, float angle)
-        {
-            Rotate(axis, angle, Space.Self);
-        }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self)
-            {
-                localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
-            }
-            else
-            {
-                rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-            }
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Transform target, Vector3 worldUp)
-        {
-            LookAt(target.position, worldUp);
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            LookAt(worldPosition, Vector3.up);
+            localRotation = m_LocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

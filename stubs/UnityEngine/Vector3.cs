@@ -125,27 +125,6 @@ namespace UnityEngine
             return Quaternion.AngleAxis(angle * t * Mathf.Rad2Deg, axis) * na * mag;
         }
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float mag = d.magnitude;
-            if (mag <= maxDistanceDelta || mag == 0f)
-            {
-                return target;
-            }
-            return current + d / mag * maxDistanceDelta;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sq = Dot(onNormal, onNormal);
-            if (sq < Mathf.Epsilon)
-            {
-                return zero;
-            }
-            return onNormal * Dot(vector, onNormal) / sq;
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
