@@ -27,7 +27,6 @@ public class MenuTests
         Assert.Contains("scene: menu_new2", screen);
         Assert.Contains("Title_main: Main Menu", screen);
         Assert.DoesNotContain("Title_shop", screen);
-        Play.NoErrors();
     }
 
     [Fact]

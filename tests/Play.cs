@@ -33,9 +33,14 @@ static class Play
         Assert.Equal("game", Application.loadedLevelName);
     }
 
+    /// <summary>
+    /// Runs the commands and returns what the screen showed; an exception in the game's code fails the test.
+    /// </summary>
     public static string Do(params string[] commands)
     {
-        return string.Concat(commands.Select(Host.Execute));
+        string screens = string.Concat(commands.Select(Host.Execute));
+        Assert.DoesNotContain("log: Error", screens);
+        return screens;
     }
 
     public static T Find<T>(string name) where T : Component
@@ -46,10 +51,5 @@ static class Play
     public static string Text(string name)
     {
         return Find<TextMesh>(name).text;
-    }
-
-    public static void NoErrors()
-    {
-        Assert.DoesNotContain(Debug.Lines, line => line.StartsWith("Error"));
     }
 }

@@ -46,7 +46,6 @@ public class RunTests
         Assert.True(score > 0);
         screen = Play.Do("wait 1");
         Assert.True(int.Parse(Play.Text("Score")) > score + 20, screen);
-        Play.NoErrors();
     }
 
     [Fact]
