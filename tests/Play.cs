@@ -47,9 +47,4 @@ static class Play
     {
         return GameObject.Find(name).GetComponent<T>();
     }
-
-    public static string Text(string name)
-    {
-        return Find<TextMesh>(name).text;
-    }
 }

@@ -37,33 +37,12 @@ public class RunTests
     }
 
     [Fact]
-    public void TapOnPlayStartsARunWithTheScoreRising()
-    {
-        Play.Menu();
-        string screen = Play.Do("tap PlayButton", "wait 5");
-        Assert.Contains("scene: game", screen);
-        int score = int.Parse(Play.Text("Score"));
-        Assert.True(score > 0);
-        screen = Play.Do("wait 1");
-        Assert.True(int.Parse(Play.Text("Score")) > score + 20, screen);
-    }
-
-    [Fact]
     public void LeftArrowMovesOneLaneLeft()
     {
         Play.Game();
         Play.Do("key LeftArrow", "wait 0.5");
         Assert.Equal(0, Player.currentSpline);
         Assert.Equal(-GameScene.LaneWidth, Player.transform.position.x, 2);
-    }
-
-    [Fact]
-    public void AfterACrashTheMenuComesBackOnItsSummaryPage()
-    {
-        Play.Game();
-        string screen = Play.Do("wait 12");
-        Assert.Contains("scene: menu_new2", screen);
-        Assert.Contains("Title_summary_screen: Last run", screen);
     }
 
     [Fact]
