@@ -1094,6 +1094,8 @@ public class PlayerMove : SingletonBehaviour<PlayerMove>
             if (!correctNodeWasFound && splineNum == -1)
             {
                 manager.moveToNextNode(0);
+                // Off the track the position is kept from the current node, so it moves with it.
+                nextPositionOnNode -= manager.currentNode.Position - mn.Position;
                 mn = manager.currentNode;
                 pos -=  data.lengths[selectedGeometry][spline];
             }

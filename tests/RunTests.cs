@@ -218,6 +218,24 @@ public class RunTests
     }
 
     [Fact]
+    public void OffTheTrackThePlayerRunsOnIntoTheNextSegmentWithoutAJump()
+    {
+        Play.Game();
+        Ahead("GameTrigger", 0, 1);
+        MapNode first = WorldManager.Instance.currentNode;
+        float z = Player.transform.position.z, jump = 0;
+        for (int i = 0; i < 400; i++)
+        {
+            Engine.Step();
+            jump = Mathf.Max(jump, Player.transform.position.z - z);
+            z = Player.transform.position.z;
+        }
+        Assert.True(Player.collisions.IsOffTrack);
+        Assert.NotSame(first, WorldManager.Instance.currentNode);
+        Assert.True(jump < 0.5f, "jumped " + jump);
+    }
+
+    [Fact]
     public void InsideASplineBlockerLanesDoNotChange()
     {
         Play.Game();
