@@ -20,7 +20,7 @@ public static class GameScene
 
     /// <summary>
     /// What each segment holds: (kind, lane 0..2 or -1 for all lanes, z from the segment's start).
-    /// Kinds: Low (jump over, else a life), Bar (roll under), Wall and ManHole (full blocks), Mover
+    /// Kinds: Low (jump over, else a life), Bar (roll under), Rail (a raised surface), Wall and ManHole (full blocks), Mover
     /// (rushes back along its lane), Tower (shoots "bullets" on the lane), pickups and trigger zones
     /// by the names CharacterCollision compares. The first segment is the start and stays clear.
     /// </summary>
@@ -31,7 +31,7 @@ public static class GameScene
         new[] { ("BoostTrigger", -1, 3f), ("Bar", 0, 10f), ("Bar", 1, 10f), ("Low", -1, 24f) },
         new[] { ("CollectAllPowerUp", 0, 10f), ("Tower", 2, 15f), ("ManHole", 1, 22f) },
         new[] { ("Wall", 2, 8f), ("Low", 1, 16f), ("Mover", 0, 28f), ("DoublePointsPowerUp", 1, 26f) },
-        new[] { ("AnimationTrigger", 2, 4f), ("Wall", 1, 14f), ("BonusLevel", 2, 25f), ("Life", 0, 25f) },
+        new[] { ("AnimationTrigger", 2, 4f), ("Rail", 2, 4f), ("Wall", 1, 14f), ("BonusLevel", 2, 25f), ("Life", 0, 25f) },
         new[] { ("GameTrigger", -1, 3f), ("DangerZone1", -1, 9f), ("DangerZone2", -1, 15f), ("SplineBlocker", -1, 22f), ("Wall", 1, 27f) },
         new[] { ("GameTrigger2", -1, 3f), ("DangerZone3", -1, 9f), ("Bar", 2, 14f), ("Wall", 0, 20f), ("Wall", 1, 27f) },
     };
@@ -315,6 +315,10 @@ public static class GameScene
                 break;
             case "Wall":
                 Obstacle("Wall", segment, new Vector3(x, 1f, z), new Vector3(width, 2f, 0.5f));
+                break;
+            case "Rail":
+                // A raised surface to ride on, under the rail's AnimationTrigger; on the ground layer.
+                Curved(Box("Rail", segment, new Vector3(x, 0.25f, z + 6), new Vector3(width, 0.5f, 12)));
                 break;
             case "ManHole":
                 Obstacle("ManHole", segment, new Vector3(x, 0.5f, z), new Vector3(width, 1f, 0.4f));

@@ -236,6 +236,17 @@ public class RunTests
     }
 
     [Fact]
+    public void AJumpFromARaisedRailCountsADoubleJump()
+    {
+        Play.Game();
+        Ahead("Rail", 0, 0.5f);
+        Play.Do("wait 0.5");
+        Assert.Equal(0.5f, Player.transform.position.y, 1);
+        Play.Do("key UpArrow", "wait 0.1");
+        Assert.Equal(1, Counted(Achievement.EAchivmentType.DoubleJump));
+    }
+
+    [Fact]
     public void InsideASplineBlockerLanesDoNotChange()
     {
         Play.Game();
