@@ -156,21 +156,24 @@ public static class MenuScene
 
         // Achievements: the mission rows on a swiped list with its bar; MenuAchivments also fills the summary.
         MenuSwipeContent swipe = SceneKit.Box("SwipeArea", achievements.transform, new Vector3(-5, 0, 0), new Vector3(3, 6, 0.2f)).AddComponent<MenuSwipeContent>();
-        swipe.SwipeTransform = SceneKit.Make("AchievementsList", achievements.transform, new Vector3(1, 0, 0)).transform;
+        Transform frame = SceneKit.Make("SwipeFrame", achievements.transform, Vector3.zero).transform;
+        swipe.SwipeTransform = SceneKit.Make("AchievementsList", frame, new Vector3(1, 0, 0)).transform;
         swipe.minOffset = 0;
         swipe.barMinOffset = -1;
         swipe.barMaxOffset = 1;
-        swipe.BarTransform = Marker("ScrollBar", achievements.transform, new Vector3(7.5f, 0, swipe.barMaxOffset)).transform;
+        swipe.BarTransform = Marker("ScrollBar", frame, new Vector3(7.5f, 0, swipe.barMaxOffset)).transform;
         MenuAchivments missions = SceneKit.Make("Missions", achievements.transform, Vector3.zero).AddComponent<MenuAchivments>();
         missions.NameTexts = new TextMesh[3];
         missions.DescriptionTexts = new TextMesh[3];
         missions.DoneTexts = new TextMesh[3];
         for (int i = 0; i < 3; i++)
         {
-            missions.NameTexts[i] = SceneKit.Text("Mission" + (i + 1), swipe.SwipeTransform, new Vector3(-1, 2 - 2 * i, 0));
-            missions.DescriptionTexts[i] = SceneKit.Text("Mission" + (i + 1) + "Text", swipe.SwipeTransform, new Vector3(-1, 1.4f - 2 * i, 0));
-            missions.DoneTexts[i] = SceneKit.Text("Mission" + (i + 1) + "Done", swipe.SwipeTransform, new Vector3(4, 2 - 2 * i, 0));
+            missions.NameTexts[i] = SceneKit.Text("Mission" + (i + 1), swipe.SwipeTransform, new Vector3(-1, 0, 2 - 2 * i));
+            missions.DescriptionTexts[i] = SceneKit.Text("Mission" + (i + 1) + "Text", swipe.SwipeTransform, new Vector3(-1, 0, 1.4f - 2 * i));
+            missions.DoneTexts[i] = SceneKit.Text("Mission" + (i + 1) + "Done", swipe.SwipeTransform, new Vector3(4, 0, 2 - 2 * i));
         }
+        // The list and the bar move along local z: their frame, built with them, is turned to point its z up the screen.
+        frame.localRotation = Quaternion.Euler(-90, 0, 0);
         missions.RaceCoinsText = raceCoins;
         missions.RacePointsText = racePoints;
 
@@ -185,6 +188,7 @@ public static class MenuScene
         manager.initBlock = SceneKit.Sound("Block", managerObject.transform);
         manager.initBackGround = SceneKit.Sound("BackGround", managerObject.transform, 60);
         manager.initBackGround.loop = true;
+        manager.initBackGround.playOnAwake = true;
         manager.rootElement = main;
         TextMesh popup = SceneKit.Text("PopupText", managerObject.transform, Vector3.zero);
         popup.gameObject.AddComponent<Points>();

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 
 /// <summary>
 /// The start: plays Unity's part. Registers the build's scenes, loads scene 0, runs the frame loop
@@ -34,5 +35,7 @@ public static class Program
             Console.WriteLine("> " + line);
             Console.Write(Host.Execute(line));
         }
+        // As Unity does when the application quits.
+        PlayerPrefs.Save();
     }
 }

@@ -49,6 +49,7 @@ public static class SceneKit
     {
         AudioSource source = Make(name, parent, Vector3.zero).AddComponent<AudioSource>();
         source.clip = new AudioClip(name, length);
+        source.playOnAwake = false;
         return source;
     }
 

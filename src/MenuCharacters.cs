@@ -144,6 +144,8 @@ public class MenuCharacters : SingletonBehaviour<MenuCharacters>
 
     public void InfoChanged()
     {
+        // A reset wipes the stored choice; the shown character stays the chosen one.
+        UserData.chosenCharacterIndex = characterIndex;
         InfoBoard.Instance.SetRobotInfo(UserData.IsCharacterOwned(), CharactersPrice[characterIndex], false);
     }
 }

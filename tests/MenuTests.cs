@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,6 +15,11 @@ public class MenuTests
         return point;
     }
 
+    static float ScreenY(string name)
+    {
+        return Camera.main.WorldToScreenPoint(GameObject.Find(name).transform.position).y;
+    }
+
     static bool Playing(string sound)
     {
         return Play.Find<AudioSource>(sound).isPlaying;
@@ -27,6 +33,22 @@ public class MenuTests
         Assert.Contains("scene: menu_new2", screen);
         Assert.Contains("Title_main: Main Menu", screen);
         Assert.DoesNotContain("Title_shop", screen);
+        Assert.True(Playing("BackGround") && !Playing("Click") && !Playing("Back") && !Playing("Block"));
+    }
+
+    [Fact]
+    public void AChoiceIsKeptAtQuitForTheNextStart()
+    {
+        Play.Menu();
+        string prefs = Path.Combine(Path.GetTempPath(), "choice-" + Path.GetRandomFileName());
+        TextWriter output = System.Console.Out;
+        System.Console.SetIn(new StringReader("tap CharactersButton\nwait 2\ntap NextCharacter\n"));
+        System.Console.SetOut(TextWriter.Null);
+        Program.Main(new[] { "--prefs", prefs });
+        System.Console.SetOut(output);
+        Host.Start(prefs);
+        File.Delete(prefs);
+        Assert.Contains("RoboName: Girl Robo", Play.Do("wait 1.5", "tap CharactersButton", "wait 2"));
     }
 
     [Fact]
@@ -109,11 +131,11 @@ public class MenuTests
     }
 
     [Fact]
-    public void ResetWipesProfileAndAchievementsAndReturns()
+    public void ResetWipesProfileAndAchievementsAndReturnsAndTheShownCharacterIsNoLongerOwned()
     {
         Play.Menu();
-        UserData.coins = 5000;
-        ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.CharacterBuy, false);
+        UserData.coins = 3000;
+        Play.Do("tap CharactersButton", "wait 2", "tap NextCharacter", "tap BuyButton", "tap BackButton_characters", "wait 2");
         Play.Do("tap SettingsButton", "wait 2");
         Play.Do("tap ResetButton");
         string screen = Play.Do("wait 2");
@@ -123,6 +145,11 @@ public class MenuTests
         AchievementSet buys = AchievementLibrary.dict[(int)Achievement.EAchivmentType.CharacterBuy];
         Assert.Equal(0, buys.GlobalValue);
         Assert.False(buys.Elements[0].Done);
+        screen = Play.Do("tap CharactersButton", "wait 2");
+        Assert.Contains("RoboName: Girl Robo", screen);
+        Assert.Contains("InfoBoard: 500", screen);
+        Assert.Contains("Title_coinpacks", Play.Do("tap BuyButton", "wait 2"));
+        Assert.False(UserData.IsCharacterOwned());
     }
 
     [Fact]
@@ -135,9 +162,15 @@ public class MenuTests
         swipe.moveToPosition(-1);
         Play.Do("wait 2");
         Assert.Equal(1, list.localPosition.z, 3);
+        float[] rows = new[] { "Mission1", "Mission3Done" }.Select(ScreenY).ToArray();
+        float barY = Camera.main.WorldToScreenPoint(bar.position).y;
         Play.Do("drag SwipeArea 2");
         float released = list.localPosition.z;
         Assert.True(released > 1);
+        float up = ScreenY("Mission1") - rows[0];
+        Assert.True(up > 0);
+        Assert.Equal(up, ScreenY("Mission3Done") - rows[1], 2);
+        Assert.True(Camera.main.WorldToScreenPoint(bar.position).y < barY);
         Play.Do("wait 2");
         Assert.True(list.localPosition.z > released);
         Assert.Equal(swipe.maxOffset, list.localPosition.z, 3);

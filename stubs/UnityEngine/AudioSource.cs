@@ -7,7 +7,9 @@ namespace UnityEngine
         public bool loop;
         public float volume = 1f;
         public float pitch = 1f;
+        public bool playOnAwake = true;
         bool playing;
+        [System.NonSerialized] int lastFrame = -1;
         float elapsed;
 
         // True until Stop or, with a clip that does not loop, until clip.length / |pitch| has passed.
@@ -27,6 +29,12 @@ namespace UnityEngine
 
         internal void Advance(float dt)
         {
+            // As Unity's, a source with playOnAwake starts when its object becomes active or it is enabled (not advanced last frame).
+            if (playOnAwake && Engine.frameCount != lastFrame + 1)
+            {
+                Play();
+            }
+            lastFrame = Engine.frameCount;
             if (!playing || clip == null || loop || pitch == 0f)
             {
                 return;
