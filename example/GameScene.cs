@@ -5,16 +5,20 @@ using static SceneKit;
 /// <summary>
 /// Scene 2, "game": the run. Camera with the HUD in front of it, the Player with its parts, the
 /// track's segment prefabs (three lanes, ground, pickups, obstacles, triggers), and the managers.
-/// Layers (the project's collision matrix): pickups and trigger zones on PickupLayer, obstacles on
-/// ObstacleLayer (tag "obstacle"), the player's part colliders on PartLayer, which meet obstacles
-/// only; the Player's own capsule is on Default and meets the pickups and zones.
+/// Layers (the project's collision matrix): pickups on PickupLayer, coins on CoinLayer, trigger zones
+/// on Ignore Raycast (taps pass through them), obstacles on ObstacleLayer (tag "obstacle"), the
+/// player's part colliders on PartLayer, which meet obstacles only; the Player's own capsule is on
+/// Default and meets the pickups, coins and zones; the magnet on MagnetLayer meets the coins only.
 /// </summary>
 public static class GameScene
 {
+    public const int IgnoreRaycastLayer = 2;
     public const int UiLayer = 5;
     public const int PartLayer = 8;
     public const int PickupLayer = 11;
     public const int ObstacleLayer = 12;
+    public const int CoinLayer = 13;
+    public const int MagnetLayer = 14;
     public const float LaneWidth = 1.2f;
     public const float SegmentLength = 30f;
 
@@ -45,6 +49,13 @@ public static class GameScene
     {
         Physics.IgnoreLayerCollision(PartLayer, PickupLayer);
         Physics.IgnoreLayerCollision(PartLayer, 0);
+        Physics.IgnoreLayerCollision(PartLayer, PartLayer);
+        Physics.IgnoreLayerCollision(PartLayer, CoinLayer);
+        Physics.IgnoreLayerCollision(PartLayer, IgnoreRaycastLayer);
+        for (int layer = 0; layer < 32; layer++)
+        {
+            Physics.IgnoreLayerCollision(MagnetLayer, layer, layer != CoinLayer);
+        }
         MakePrefabs();
 
         // First, so its Awake has read the profile before the Player's and the managers' Awake.
@@ -132,8 +143,12 @@ public static class GameScene
         spaceUfo.SetActive(false);
         Transform jetPackParent = Make("JetPackParent", t, new Vector3(0, 1.2f, -0.2f)).transform;
         Transform jetPack = Make("JetPackTool", jetPackParent, Vector3.zero).transform;
+        // The magnet's trigger reaches the other lanes; the Player's scripts get its coins.
         GameObject magnet = Make("Magnet", t, new Vector3(0, 1, 0));
         magnet.AddComponent<MeshRenderer>();
+        magnet.AddComponent<BoxCollider>().size = new Vector3(LaneWidth * 4 + 0.6f, 4, 6);
+        magnet.collider.isTrigger = true;
+        magnet.layer = MagnetLayer;
         magnet.SetActive(false);
 
         manager.Model = model;
@@ -182,6 +197,8 @@ public static class GameScene
         box.size = new Vector3(w, h, d);
         box.isTrigger = true;
         part.layer = PartLayer;
+        // Its own kinematic Rigidbody keeps its contacts to its own PartCollider.
+        part.AddComponent<Rigidbody>().isKinematic = true;
         part.AddComponent<PartCollider>();
     }
 
@@ -249,6 +266,7 @@ public static class GameScene
             return;
         }
         coin = Asset(Pickup("Item", null, Vector3.zero, 0.5f));
+        coin.layer = CoinLayer;
         heart = Asset(Box("Heart", null, Vector3.zero, new Vector3(0.4f, 0.4f, 0.4f), true));
         segments = new GameObject[Layouts.Length];
         for (int i = 0; i < Layouts.Length; i++)
@@ -341,7 +359,7 @@ public static class GameScene
                 // Trigger zones: SplineBlocker and AnimationTrigger are long, the others thin.
                 float length = kind == "SplineBlocker" ? 4 : kind == "AnimationTrigger" ? 12 : 0.5f;
                 GameObject zone = Make(kind, segment, new Vector3(x, 1, z + length / 2));
-                zone.layer = PickupLayer;
+                zone.layer = IgnoreRaycastLayer;
                 BoxCollider box = zone.AddComponent<BoxCollider>();
                 box.size = new Vector3(width, 2, length);
                 box.isTrigger = true;
@@ -397,7 +415,7 @@ public static class GameScene
         MovingObstacle mover = root.AddComponent<MovingObstacle>();
         Transform cart = Obstacle("Cart", root.transform, new Vector3(0, 0.75f, 0), new Vector3(0.9f, 1.5f, 0.9f)).transform;
         Set(mover, "_object", cart);
-        Set(mover, "EndPoint", Make("EndPoint", root.transform, new Vector3(0, 0, 15)).transform);
+        Set(mover, "EndPoint", Make("EndPoint", root.transform, new Vector3(0, 0.75f, 15)).transform);
         mover.speed = 6;
         mover.spawnProbability = 0.7;
     }

@@ -123,6 +123,8 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
             if (other.name == "Item(Clone)")
             {
                 Hud.AddCoin();
+                // A taken coin leaves the track, so it counts once.
+                Destroy(other.gameObject);
                 SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.Coins, true);
                 Audio.Instance.PlayCoin();
             }

@@ -87,6 +87,8 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         Hud.UpdatePlayerStats(false, Life, MaxLife);
         // CharacterMovment stays null until this line, so SetTools must not run any earlier.
         CharacterMovment = SingletonBehaviour<PlayerMove>.Instance;
+        // The jetpack tier in use (0: none) gives the run its jetpack; SetTools shows it.
+        CharacterMovment.isJetPack = UserData.GetItemLevel(EItemType.EIT_JETPACK) > 0;
         SetImmortalEffects(false);
         Ufo.SetActiveRecursively(false);
 		SetTools();

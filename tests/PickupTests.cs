@@ -60,17 +60,31 @@ public class PickupTests
     }
 
     [Fact]
-    public void AMagnetShowsWithATimerAndASecondWhileItRunsIsIgnored()
+    public void AMagnetTakesTheCoinsOfTheOtherLanesWhileItRunsWithATimerAndASecondIsIgnored()
     {
         Play.Game();
+        CollectableManager.Instance.CoinsInRow = 0;
+        foreach (GameObject placed in Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(g => g.name == "Item(Clone)"))
+        {
+            Object.Destroy(placed);
+        }
         GameObject magnet = CharacterManager.Instance.Magnet;
         Ahead("CollectAllPowerUp", 0, 0.5f);
         Assert.Contains("BonusTimer: 6", Play.Do("wait 0.5"));
         Assert.True(magnet.activeSelf);
+        for (int i = 0; i < 3; i++)
+        {
+            Ahead("Item", GameScene.LaneWidth * (i - 1), 5 + i);
+        }
         Ahead("CollectAllPowerUp", 0, 0.5f);
-        Assert.Contains("BonusTimer: 4", Play.Do("wait 2.5"));
+        string screen = Play.Do("wait 2.5");
+        Assert.Contains("BonusTimer: 4", screen);
+        Assert.Contains("Coins: 3", screen);
         Assert.DoesNotContain("BonusTimer", Play.Do("wait 3.2"));
         Assert.False(magnet.activeSelf);
+        GameObject missed = Ahead("Item", GameScene.LaneWidth, 3);
+        Assert.Contains("Coins: 3", Play.Do("wait 1"));
+        Assert.True(missed != null);
     }
 
     [Fact]
@@ -94,10 +108,14 @@ public class PickupTests
         Play.Menu();
         UserData.upgradeLevel_immortal = 2;
         Play.Do("tap PlayButton", "wait 3");
+        // A trigger zone between the camera and the HUD does not take the tap.
+        Ahead("DangerZone1", 0, Camera.main.transform.position.z + 1.5f - Player.transform.position.z);
         string screen = Play.Do("tap ImmortalButton");
         Assert.Contains("ImmortalCounter: 1", screen);
         Assert.Contains("ImmortalityTimer: 10", screen);
         Assert.Equal(1, UserData.upgradeLevel_immortal);
+        Ahead("Item", 0, 0.5f);
+        Ahead("Item", 0, 0.7f);
         Ahead("Wall", 0, 1);
         Play.Do("wait 1.5");
         Assert.False(Player.IsDead);
@@ -105,6 +123,8 @@ public class PickupTests
         Assert.Contains("scene: game", Play.Do("tap ImmortalButton", "wait 1"));
         Assert.Null(GameObject.Find("ImmortalButton"));
         Assert.Equal(0, UserData.upgradeLevel_immortal);
+        // Back on the segment after the respawn, the player passes the taken coins' place again.
+        Assert.Contains("Coins: 2", Play.Do("wait 2"));
     }
 
     [Fact]
@@ -182,6 +202,7 @@ public class PickupTests
             Play.Do("wait 0.02");
         }
         Assert.InRange(cart.position.z - end.position.z, 0, 1.5f);
+        Assert.Equal(0.75f, cart.localPosition.y, 2);
     }
 
     [Fact]

@@ -136,10 +136,16 @@ public class RunTests
     }
 
     [Fact]
-    public void WithTheJetpackASecondJumpInTheAirFiresIt()
+    public void WithTheJetpackTierInUseASecondJumpInTheAirFiresIt()
     {
-        Play.Game();
-        Player.isJetPack = true;
+        Play.Menu();
+        UserData.coins = 1000;
+        Play.Do("tap UpgradesButton", "wait 2", "tap JetpackBuy1", "tap JetpackUse1", "tap BackButton_upgrades", "wait 2", "tap PlayButton", "wait 3");
+        Assert.False(Player.isJetPack);
+        Assert.False(CharacterManager.Instance.JetPackTool.gameObject.activeInHierarchy);
+        GameManager.LoadMenu();
+        Play.Do("wait 2", "tap BackButton_summary_screen", "wait 2", "tap UpgradesButton", "wait 2", "tap JetpackUse1", "tap BackButton_upgrades", "wait 2", "tap PlayButton", "wait 3");
+        Assert.True(CharacterManager.Instance.JetPackTool.gameObject.activeInHierarchy);
         Play.Do("key UpArrow", "wait 0.2", "key UpArrow");
         Assert.True(Player.charmgr.Animations.IsPlaying(AnimationType.JetPack));
         Assert.True(CharacterManager.Instance.jetPackParticle[0].gameObject.activeSelf);

@@ -631,8 +631,19 @@ namespace UnityEngine
 
         static void SendTrigger(string message, Collider a, Collider b)
         {
-            SendTo(a.gameObject, message, b);
-            SendTo(b.gameObject, message, a);
+            SendTo(a, message, b);
+            SendTo(b, message, a);
+        }
+
+        // As Unity does, to the collider's object and also to its attached Rigidbody's object.
+        static void SendTo(Collider c, string message, Collider other)
+        {
+            SendTo(c.gameObject, message, other);
+            Rigidbody body = c.attachedRigidbody;
+            if (body != null && body.gameObject != c.gameObject)
+            {
+                SendTo(body.gameObject, message, other);
+            }
         }
 
         static void SendTo(GameObject g, string message, Collider other)
