@@ -144,10 +144,7 @@ public static class GameScene
         Transform jetPackParent = Make("JetPackParent", t, new Vector3(0, 1.2f, -0.2f)).transform;
         Transform jetPack = Make("JetPackTool", jetPackParent, Vector3.zero).transform;
         // The magnet's trigger reaches the other lanes; the Player's scripts get its coins.
-        GameObject magnet = Make("Magnet", t, new Vector3(0, 1, 0));
-        magnet.AddComponent<MeshRenderer>();
-        magnet.AddComponent<BoxCollider>().size = new Vector3(LaneWidth * 4 + 0.6f, 4, 6);
-        magnet.collider.isTrigger = true;
+        GameObject magnet = Box("Magnet", t, new Vector3(0, 1, 0), new Vector3(LaneWidth * 4 + 0.6f, 4, 6), true);
         magnet.layer = MagnetLayer;
         magnet.SetActive(false);
 

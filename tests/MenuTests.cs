@@ -163,14 +163,14 @@ public class MenuTests
         Play.Do("wait 2");
         Assert.Equal(1, list.localPosition.z, 3);
         float[] rows = new[] { "Mission1", "Mission3Done" }.Select(ScreenY).ToArray();
-        float barY = Camera.main.WorldToScreenPoint(bar.position).y;
+        float barY = ScreenY("ScrollBar");
         Play.Do("drag SwipeArea 2");
         float released = list.localPosition.z;
         Assert.True(released > 1);
         float up = ScreenY("Mission1") - rows[0];
         Assert.True(up > 0);
         Assert.Equal(up, ScreenY("Mission3Done") - rows[1], 2);
-        Assert.True(Camera.main.WorldToScreenPoint(bar.position).y < barY);
+        Assert.True(ScreenY("ScrollBar") < barY);
         Play.Do("wait 2");
         Assert.True(list.localPosition.z > released);
         Assert.Equal(swipe.maxOffset, list.localPosition.z, 3);
