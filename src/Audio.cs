@@ -46,7 +46,7 @@ public class Audio : MonoBehaviour
         CoinSound.Play ();
 
         // Pickups less than 0.15 s apart raise the pitch step by 0.1 up to 1, so a fast coin run
-        // climbs from 0.7 to 2.7; a slower pickup resets the step to 0.
+        // climbs from 0.7 to 2.7; a slower pickup resets the step to 0 and the pitch to 0.7.
         if (Time.time - lastTimePickUp < 0.15f) 
         {						
             pitch = Mathf.Clamp01(pitch + 0.1f);	
@@ -57,6 +57,7 @@ public class Audio : MonoBehaviour
         else 
         {
             pitch = 0;
+            CoinSound.pitch = 0.7f;
         }
 
         lastTimePickUp = Time.time;

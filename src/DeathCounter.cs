@@ -103,6 +103,7 @@ public class DeathCounter : MonoBehaviour
     public void OnHide()
     {
         isShown = false;
+        _panelShowTimer = 0;
         localPosition.y = hideOffset;
         transform.localPosition = localPosition;
     }

@@ -115,8 +115,10 @@ public class ItemController : MenuButton
 	void Buy()
 	{
 		Debug.Log("buy Enter");
-		if(Cost > UserData.coins || IsLocked) {
-			if(Cost > UserData.coins) {
+		// The price shown: Cost doubled per level for an upgrade, Cost for a pack.
+		int price = ItemMaxLevel > 0 ? Cost * (int)Mathf.Pow(2, itemLevel) : Cost;
+		if(price > UserData.coins || IsLocked) {
+			if(price > UserData.coins) {
                 GoToCoinPacks();
             }
 			return;
@@ -135,8 +137,7 @@ public class ItemController : MenuButton
                 ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.FullUpgrade,false);
             }
 		}
-		// Only Cost is taken here, not the doubled price that is shown.
-		UserData.coins -= Cost;
+		UserData.coins -= price;
 		if(itemType == EItemType.EIT_COINPACK_1 || itemType == EItemType.EIT_COINPACK_2 || itemType == EItemType.EIT_COINPACK_3 || itemType == EItemType.EIT_COINPACK_4 || itemType == EItemType.EIT_DIAMONDS)
 		{
 			Debug.Log("Buying2: " + ((int)itemType - 2000));

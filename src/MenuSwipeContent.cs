@@ -126,9 +126,8 @@ public class MenuSwipeContent : Touchable
 
     void SetBarPosition(float targetZ)
     {
-        // Divides by the range, not by the distance from minOffset, so with -2..2 a z of 2 gives
-        // 0.5 and a z of -2 gives -0.5.
-        float procent = targetZ / (maxOffset - minOffset);
+        // The share of the range above minOffset: with -2..2 a z of 2 gives 1 and a z of -2 gives 0.
+        float procent = (targetZ - minOffset) / (maxOffset - minOffset);
         Vector3 newBarPos = BarTransform.localPosition;
         newBarPos.z = barMinOffset + (barMaxOffset - barMinOffset)* (1 - procent);
         BarTransform.localPosition = newBarPos;

@@ -161,6 +161,7 @@ public class MovingObstacle : MonoBehaviour {
     {
         IsFinish = false;
         IsEnabled = false;
+        IsAwake = false;
         _object.localPosition = initialPosition;
         StartMethod();
         IsInit = true;

@@ -232,9 +232,9 @@ public class PlayerMove : SingletonBehaviour<PlayerMove>
 		}
         #endregion
         
-        // Captured after the compatibility offsets so SetOrientation(false) restores the adjusted
-        // pose, not the prefab one.
-        orginalRotation = CharacterModel.localRotation;
+        // The box's own pose, which SetOrientation(false) restores; the compatibility tilt stays on
+        // the model.
+        orginalRotation = CharacterModelBox.localRotation;
 		
 		cameraDefaultRotation = Camera.main.transform.localRotation;
 		

@@ -255,7 +255,7 @@ public class SplineInfo
             --idx;
 
         if (distance > length)
-            return 1.0f;
+            return lengths[splineMeshNum][nextSpline];
 
         float localDelta = progress[idx + 1] - progress[idx];
 

@@ -21,6 +21,10 @@ public class UiTestDialog : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
+		if (ls == null)
+		{
+			return;
+		}
 		if (Input.GetKeyDown(KeyCode.UpArrow))
 		{
 			AUp();

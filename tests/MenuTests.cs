@@ -178,6 +178,14 @@ public class MenuTests
         Play.Do("drag SwipeArea -5", "wait 3");
         Assert.Equal(swipe.minOffset, list.localPosition.z, 3);
         Assert.Equal(swipe.barMaxOffset, bar.localPosition.z, 3);
+        // On the default range -2..2 the bar keeps to its track at both ends.
+        swipe.minOffset = -2;
+        swipe.moveToPosition(2);
+        Play.Do("wait 3");
+        Assert.Equal(swipe.barMaxOffset, bar.localPosition.z, 2);
+        swipe.moveToPosition(-2);
+        Play.Do("wait 3");
+        Assert.Equal(swipe.barMinOffset, bar.localPosition.z, 2);
     }
 
     [Fact]

@@ -33,6 +33,10 @@ public class PickupTests
         AudioSource sound = Audio.Instance.CoinSound;
         Assert.True(sound.isPlaying);
         Assert.Equal(1.1f, sound.pitch, 2);
+        // A slower pickup plays at the base pitch again.
+        Ahead("Item", 0, 3);
+        Assert.Contains("Coins: 4", Play.Do("wait 1"));
+        Assert.Equal(0.7f, sound.pitch, 2);
     }
 
     [Fact]
@@ -203,6 +207,17 @@ public class PickupTests
         }
         Assert.InRange(cart.position.z - end.position.z, 0, 1.5f);
         Assert.Equal(0.75f, cart.localPosition.y, 2);
+        // A cart hit on its way rolls again at its reset, here to stay away.
+        MovingObstacle hit = Ahead("MovingObstacle", -GameScene.LaneWidth, 25).GetComponent<MovingObstacle>();
+        hit.spawnProbability = 1;
+        while (!hit.IsEnabled)
+        {
+            Play.Do("wait 0.02");
+        }
+        hit.spawnProbability = 0;
+        hit.IsHit = true;
+        Play.Do("wait " + (hit.resetTime + 0.1f));
+        Assert.False(hit.transform.FindChild("Cart").gameObject.activeSelf);
     }
 
     [Fact]
@@ -236,6 +251,12 @@ public class PickupTests
         Play.Game();
         DeathCounter panel = Play.Find<DeathCounter>("DeathPanel");
         panel.CountTime = 1;
+        // Hidden while it still slides in, it stays hidden and counts nothing down.
+        panel.OnShow(true);
+        Play.Do("wait 1");
+        panel.OnHide();
+        Assert.Contains("scene: game", Play.Do("wait 3"));
+        Assert.Equal(panel.hideOffset, panel.transform.localPosition.y, 2);
         panel.OnShow(true);
         string screen = Play.Do("wait 2.5");
         Assert.Contains("DeathInfo1: Get diamonds for revive!", screen);

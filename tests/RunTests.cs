@@ -149,6 +149,12 @@ public class RunTests
         Play.Do("key UpArrow", "wait 0.2", "key UpArrow");
         Assert.True(Player.charmgr.Animations.IsPlaying(AnimationType.JetPack));
         Assert.True(CharacterManager.Instance.jetPackParticle[0].gameObject.activeSelf);
+        // With animations off, the model alone takes the jetpack tilt; the run keeps the box's pose.
+        GameManager.LoadMenu();
+        Engine.RegisterScene(2, "game", () => { GameScene.Build(); WorldManager.Instance.DisableAnimations = true; });
+        Play.Do("wait 2", "tap BackButton_summary_screen", "wait 2", "tap PlayButton", "wait 3");
+        Assert.Equal(50, Quaternion.Angle(Quaternion.identity, Player.CharacterModel.localRotation), 0);
+        Assert.Equal(0, Quaternion.Angle(Quaternion.identity, Player.CharacterModelBox.localRotation), 0);
     }
 
     [Fact]

@@ -22,20 +22,23 @@ public class ShopTests
     [Fact]
     public void UpgradeTapBuysLevelsUpToTheTopThenLocks()
     {
-        ShopWithCoins(5000);
+        ShopWithCoins(7750);
         string screen = Play.Do("tap Upgrade_Energy");
-        Assert.Equal(4750, UserData.coins);
+        Assert.Equal(7500, UserData.coins);
         Assert.Equal(1, UserData.upgradeLevel_energy);
         Assert.Contains("EnergyLevel: 1", screen);
         Assert.Contains("InfoPrice: 500", screen);
         Assert.True(Play.Find<MeshRenderer>("EnergyMarker0").enabled && !Play.Find<MeshRenderer>("EnergyMarker1").enabled);
         Assert.Equal(1, Set(Achievement.EAchivmentType.Upgrade).GlobalValue);
-        Play.Do("tap Upgrade_Energy", "tap Upgrade_Energy", "tap Upgrade_Energy", "tap Upgrade_Energy");
+        // Each level costs the price shown: 500 at level 1, then 1000, 2000, 4000.
+        Play.Do("tap Upgrade_Energy");
+        Assert.Equal(7000, UserData.coins);
+        Play.Do("tap Upgrade_Energy", "tap Upgrade_Energy", "tap Upgrade_Energy");
         Assert.Equal(5, UserData.upgradeLevel_energy);
         Assert.True(Set(Achievement.EAchivmentType.FullUpgrade).Elements[0].Done);
         Assert.True(Play.Find<ItemController>("Upgrade_Energy").IsLocked);
         Play.Do("tap Upgrade_Energy");
-        Assert.Equal(5000 - 5 * 250, UserData.coins);
+        Assert.Equal(0, UserData.coins);
         Assert.Equal(5, UserData.upgradeLevel_energy);
     }
 
