@@ -38,7 +38,7 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
 	
     void Start ()
     {
-        Player = SingletonBehaviour<PlayerMove>.Instance.gameObject;
+        Player = PlayerMove.Instance.gameObject;
         
         rotation = Player.transform.localRotation;
 
@@ -125,7 +125,7 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
                 Hud.AddCoin();
                 // A taken coin leaves the track, so it counts once.
                 Destroy(other.gameObject);
-                SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.Coins, true);
+                ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.Coins, true);
                 Audio.Instance.PlayCoin();
             }
 
@@ -133,26 +133,26 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
             {
                 Debug.Log("BONUS LEVEL!!");
                 
-                SingletonBehaviour<GameManager>.Instance.OnBonusLevelEnter();
-                SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.BonusLevel, true);
+                GameManager.Instance.OnBonusLevelEnter();
+                ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.BonusLevel, true);
             }
 
             if (other.name == "DoublePointsPowerUp")
             {
-                SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.Powerup, true);
-                SingletonBehaviour<CharacterManager>.Instance.AddPowerUp(CollectableManager.PowerUpType.DoublePoints);
+                ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.Powerup, true);
+                CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.DoublePoints);
                 
                 Audio.Instance.PowerUpSound.Play();
             }
 
             if (other.name == "CollectAllPowerUp")
             {
-                SingletonBehaviour<CharacterManager>.Instance.AddPowerUp(CollectableManager.PowerUpType.Magnet);
+                CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.Magnet);
             }
 
             if (other.name == "Life")
             {
-                SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.Powerup, true);
+                ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.Powerup, true);
 
                 // Life pickups spawn a copy of the collectable's prefab and pass it to UpdateLife;
                 // its collider is turned off so the copy cannot trigger this handler again.
@@ -161,7 +161,7 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
 
             
 
-                SingletonBehaviour<CharacterManager>.Instance.UpdateLife(false, life.transform);
+                CharacterManager.Instance.UpdateLife(false, life.transform);
                 
 
                 Audio.Instance.PowerUpSound.Play();
@@ -181,8 +181,8 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
 
             if(other.name == "AnimationTrigger")
             {
-            	SingletonBehaviour<CharacterManager>.Instance.Animations.Play(AnimationType.StartRail, false, null);
-				SingletonBehaviour<CharacterManager>.Instance.Animations.IsAlternateSurface = true;
+            	CharacterManager.Instance.Animations.Play(AnimationType.StartRail, false, null);
+				CharacterManager.Instance.Animations.IsAlternateSurface = true;
 			}
         }
     }
@@ -196,8 +196,8 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
 
         if(other.name == "AnimationTrigger")
         {
-        	SingletonBehaviour<CharacterManager>.Instance.Animations.Play(AnimationType.StopRail, false, null);
-        	SingletonBehaviour<CharacterManager>.Instance.Animations.IsAlternateSurface = false;
+        	CharacterManager.Instance.Animations.Play(AnimationType.StopRail, false, null);
+        	CharacterManager.Instance.Animations.IsAlternateSurface = false;
         }
     }
 
@@ -234,7 +234,7 @@ public class CharacterCollision : SingletonBehaviour<CharacterCollision>
     {
         // Obstacles are ignored entirely while the character can destroy them, before the enabled
         // check.
-        if(SingletonBehaviour<CharacterManager>.Instance.canDestroyObstacles &&
+        if(CharacterManager.Instance.canDestroyObstacles &&
            collider.tag == "obstacle"
           )
         {

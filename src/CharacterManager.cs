@@ -75,9 +75,9 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         // the profile on each use.
         ImmortalityNumber = UserData.upgradeLevel_immortal;
         if (ImmortalityNumber > 0)
-            SingletonBehaviour<Hud>.Instance.ImmortalCounter.text = ImmortalityNumber.ToString();
+            Hud.Instance.ImmortalCounter.text = ImmortalityNumber.ToString();
         else
-            SingletonBehaviour<Hud>.Instance.ImmortalButton.SetActive(false);
+            Hud.Instance.ImmortalButton.SetActive(false);
 
         
         Animations = GetComponent<CharacterAnimations>();
@@ -86,7 +86,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
         Life = MaxLife;
         Hud.UpdatePlayerStats(false, Life, MaxLife);
         // CharacterMovment stays null until this line, so SetTools must not run any earlier.
-        CharacterMovment = SingletonBehaviour<PlayerMove>.Instance;
+        CharacterMovment = PlayerMove.Instance;
         // The jetpack tier in use (0: none) gives the run its jetpack; SetTools shows it.
         CharacterMovment.isJetPack = UserData.GetItemLevel(EItemType.EIT_JETPACK) > 0;
         SetImmortalEffects(false);
@@ -132,7 +132,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
             {
                 Hud.RemovePowerUp(CollectableManager.PowerUpType.DoublePoints);
                 // Points fall back to single once the double-points time is over.
-                SingletonBehaviour<GameManager>.Instance.PointMultiplier = 1;
+                GameManager.Instance.PointMultiplier = 1;
             }
             else
             {
@@ -257,7 +257,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 // not show twice.
                 if (MagnetTimer <= 0)
                 {
-                    Hud.AddPowerUp(powerUp, SingletonBehaviour<GameManager>.Instance.BonusLevelTime);
+                    Hud.AddPowerUp(powerUp, GameManager.Instance.BonusLevelTime);
                 }
             break;
         case CollectableManager.PowerUpType.Magnet:
@@ -265,8 +265,8 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 // refreshed.
                 if (MagnetTimer <= 0)
                 {
-                    Hud.AddPowerUp(CollectableManager.PowerUpType.BonusLevel, SingletonBehaviour<GameManager>.Instance.BonusLevelTime);
-                    MagnetTimer = SingletonBehaviour<GameManager>.Instance.BonusLevelTime;
+                    Hud.AddPowerUp(CollectableManager.PowerUpType.BonusLevel, GameManager.Instance.BonusLevelTime);
+                    MagnetTimer = GameManager.Instance.BonusLevelTime;
                     Magnet.SetActive(true);
                 }
             break;
@@ -278,14 +278,14 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                 // Picking up double points again restarts the full duration and adds no second HUD
                 // entry.
                 _MultiplierTimer = MultiplierTime;
-                SingletonBehaviour<GameManager>.Instance.PointMultiplier = 2;
+                GameManager.Instance.PointMultiplier = 2;
                 break;
             case CollectableManager.PowerUpType.Immortality:
                 // A shield can only be used while stored uses remain. Each use is saved to the
                 // profile at once.
                 if(ImmortalityNumber>0){
                     Audio.Instance.DoubleTap.Play();
-                    SingletonBehaviour<ScoreScript>.Instance.OnAchivment(Achievement.EAchivmentType.ImmortalityUse,true);
+                    ScoreScript.Instance.OnAchivment(Achievement.EAchivmentType.ImmortalityUse,true);
                     if (_ImmortalTimer <= 0)
                     {
                         Hud.AddPowerUp(powerUp, ImmortalTime);
@@ -297,9 +297,9 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
                     ImmortalityNumber--;
 
                     if (ImmortalityNumber > 0)
-                        SingletonBehaviour<Hud>.Instance.ImmortalCounter.text = ImmortalityNumber.ToString();
+                        Hud.Instance.ImmortalCounter.text = ImmortalityNumber.ToString();
                     else
-                        SingletonBehaviour<Hud>.Instance.ImmortalButton.SetActive(false);
+                        Hud.Instance.ImmortalButton.SetActive(false);
                     UserData.upgradeLevel_immortal = ImmortalityNumber;
                     UserData.Save();
                     CharacterMovment.IsImmortal = true;
@@ -341,9 +341,9 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
     {
         // Puts the model back under the Ufo's parent. Its height depends on the riding mode.
         Model.transform.parent = Ufo.transform.parent;
-       if(!SingletonBehaviour<WorldManager>.Instance.DisableAnimations)
+       if(!WorldManager.Instance.DisableAnimations)
             Model.transform.localPosition = Vector3.zero;
-       else if(SingletonBehaviour<PlayerMove>.instance.isJetPack)
+       else if(PlayerMove.instance.isJetPack)
            Model.transform.localPosition = new Vector3(0f,0.2f,0);
        else
             Model.transform.localPosition = new Vector3(0f, 0.4f, 0);
@@ -385,7 +385,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 			
 			chosenTool = JetPackTool;
 	        }
-		else if(SingletonBehaviour<WorldManager>.Instance.DisableAnimations)
+		else if(WorldManager.Instance.DisableAnimations)
 		{
 			JetPackTool.gameObject.SetActiveRecursively(false);
 			MotorTool.gameObject.SetActiveRecursively(true);

@@ -66,7 +66,7 @@ public class CurvatureManager : SingletonBehaviour<CurvatureManager>
     void Update()
     {
         
-		if ( !DisableDinamicCurvature && Application.isPlaying && !SingletonBehaviour<PlayerMove>.Instance.IsDead && !SingletonBehaviour<WorldManager>.Instance.BonusLevelEnabled) 
+		if ( !DisableDinamicCurvature && Application.isPlaying && !PlayerMove.Instance.IsDead && !WorldManager.Instance.BonusLevelEnabled) 
         {
 			// No bending change happens while the player is not moving sideways.
 			if (PlayerMove.PlayerDx == 0) 

@@ -35,9 +35,9 @@ public class GameManager : SingletonBehaviour<GameManager>
     void Start()
     {
         UserData.firstTime = false;
-        _playerMovment = SingletonBehaviour<PlayerMove>.Instance;
-        _playerManager = SingletonBehaviour<CharacterManager>.Instance;
-        _world = SingletonBehaviour<WorldManager>.Instance;
+        _playerMovment = PlayerMove.Instance;
+        _playerManager = CharacterManager.Instance;
+        _world = WorldManager.Instance;
         NormalFarClipPlane = Camera.main.farClipPlane;
 
         PlayerSpeedUp._boostTimer = PlayerSpeedUp.BosstTime;
@@ -124,10 +124,10 @@ public class GameManager : SingletonBehaviour<GameManager>
             return;
 
         _playerMovment.ControllEnabled = false;
-        SingletonBehaviour<PlayerMove>.Instance.enabled = false;
-        SingletonBehaviour<PlayerMove>.Instance.SetColliders(false);
-        SingletonBehaviour<CharacterManager>.Instance.MovePlayerUp();
-        SingletonBehaviour<PlayerMove>.Instance.charmgr.Animations.Play(AnimationType.Jump, false, null, 0);
+        PlayerMove.Instance.enabled = false;
+        PlayerMove.Instance.SetColliders(false);
+        CharacterManager.Instance.MovePlayerUp();
+        PlayerMove.Instance.charmgr.Animations.Play(AnimationType.Jump, false, null, 0);
         CameraFade.StartAlphaFade(Color.black, false, .5f, 0.1f);
         // Waits for the 0.5 s fade to black plus a small margin before the world is switched.
         StartCoroutine(WaitForPrepare(0.6f, true, 1f, Color.black));
@@ -143,7 +143,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     public void Respawn()
     {
-        SingletonBehaviour<PlayerMove>.Instance.enabled = false;
+        PlayerMove.Instance.enabled = false;
         _playerManager.Animations.Animations.Stop();
         _playerManager.Animations.ChangeEnabled = false;
         CameraFade.StartAlphaFade(Color.white, false, .25f, 0.1f);
@@ -156,7 +156,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     /// </summary>
     private void PrepareLevel(bool bonusLevel, float fadeTime, Color color)
     {
-        SingletonBehaviour<CharacterManager>.Instance.StopPlayerUp();
+        CharacterManager.Instance.StopPlayerUp();
         // True only when coming out of a bonus level, which is when the saved player position can
         // be restored.
         bool canSavePlayerPosition = IsBonusLevel;
@@ -166,23 +166,23 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             _bonusLevelTimer = BonusLevelTime;
             Camera.main.farClipPlane = 140;
-            SingletonBehaviour<WorldManager>.Instance.OnBonusLevel();
-            SingletonBehaviour<CharacterManager>.Instance.AddPowerUp(CollectableManager.PowerUpType.BonusLevel);
-            SingletonBehaviour<CharacterManager>.Instance.HideTool();
+            WorldManager.Instance.OnBonusLevel();
+            CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.BonusLevel);
+            CharacterManager.Instance.HideTool();
         }
         else
         {
             Camera.main.farClipPlane = NormalFarClipPlane;
             
-            SingletonBehaviour<WorldManager>.Instance.OnNormalLevel(canSavePlayerPosition);
+            WorldManager.Instance.OnNormalLevel(canSavePlayerPosition);
             _playerMovment.Stop();
-            SingletonBehaviour<CharacterManager>.Instance.ShowTool();
+            CharacterManager.Instance.ShowTool();
         }
 
-        if (SingletonBehaviour<PlayerMove>.Instance.IsDead)
+        if (PlayerMove.Instance.IsDead)
         {
-            SingletonBehaviour<PlayerMove>.Instance.IsDead = false;
-            SingletonBehaviour<CharacterManager>.Instance.ResetModel();
+            PlayerMove.Instance.IsDead = false;
+            CharacterManager.Instance.ResetModel();
             // Setting -10 and then adding brings the score to its reset value through the HUD
             // update path, and coins the same way.
             Hud.Score = -10;
@@ -192,14 +192,14 @@ public class GameManager : SingletonBehaviour<GameManager>
         }
 
         // Collisions stay off until RunLevel so nothing hits during the fade-in.
-        SingletonBehaviour<CharacterCollision>.Instance.IsCollisionEnabled = false;
-        SingletonBehaviour<PlayerMove>.Instance.collisions.CleanCollisions();
-        SingletonBehaviour<PlayerMove>.Instance.enabled = true;
+        CharacterCollision.Instance.IsCollisionEnabled = false;
+        PlayerMove.Instance.collisions.CleanCollisions();
+        PlayerMove.Instance.enabled = true;
         _playerMovment.ControllEnabled = true;
         if (!canSavePlayerPosition)
         {
-            SingletonBehaviour<PlayerMove>.Instance.ImmportalParticles.Stop();
-            SingletonBehaviour<PlayerMove>.Instance.ImmportalParticles.gameObject.SetActiveRecursively(false);
+            PlayerMove.Instance.ImmportalParticles.Stop();
+            PlayerMove.Instance.ImmportalParticles.gameObject.SetActiveRecursively(false);
         }
         CameraFade.StartAlphaFade(color, true, fadeTime, 0.1f);
         StartCoroutine(WaitForRun(fadeTime + 0.1f));
@@ -207,7 +207,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     private void RunLevel()
     {
-        SingletonBehaviour<CharacterCollision>.Instance.IsCollisionEnabled = true;
+        CharacterCollision.Instance.IsCollisionEnabled = true;
         // Colliders are turned on again only on normal levels.
         if (!IsBonusLevel)
             _playerMovment.SetColliders(true);

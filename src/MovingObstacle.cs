@@ -100,16 +100,16 @@ public class MovingObstacle : MonoBehaviour {
 
         if (!IsEnabled && IsAwake)
         {
-            objectToCameraDistance = (EndPoint.position - SingletonBehaviour<PlayerMove>.Instance.movableTargetOnSpline).magnitude;
-            if (SingletonBehaviour<PlayerMove>.Instance.speed > 0)
-                 cameraTimeToGoal = objectToCameraDistance / SingletonBehaviour<PlayerMove>.Instance.speed;
+            objectToCameraDistance = (EndPoint.position - PlayerMove.Instance.movableTargetOnSpline).magnitude;
+            if (PlayerMove.Instance.speed > 0)
+                 cameraTimeToGoal = objectToCameraDistance / PlayerMove.Instance.speed;
             else
                 cameraTimeToGoal = float.MaxValue;
             // The rush starts once the player would reach the end point sooner than the object
             // could travel there.
             if (cameraTimeToGoal < objectTimeToGoal)
             {
-                playerStartSpeed = SingletonBehaviour<PlayerMove>.Instance.speed;
+                playerStartSpeed = PlayerMove.Instance.speed;
                 IsEnabled = true;
             }
             
@@ -122,21 +122,21 @@ public class MovingObstacle : MonoBehaviour {
                 Invoke("Reset", resetTime);
             }
             else{
-                if(SingletonBehaviour<PlayerMove>.Instance.speed > playerStartSpeed)
+                if(PlayerMove.Instance.speed > playerStartSpeed)
                 {
                     // Player speed gains are added to the object so it keeps up.
-                    objectVelocity += SingletonBehaviour<PlayerMove>.Instance.speed - playerStartSpeed;
-                    playerStartSpeed = SingletonBehaviour<PlayerMove>.Instance.speed;
+                    objectVelocity += PlayerMove.Instance.speed - playerStartSpeed;
+                    playerStartSpeed = PlayerMove.Instance.speed;
                 }
-                objectToCameraDistance = (EndPoint.position - SingletonBehaviour<PlayerMove>.Instance.movableTargetOnSpline).magnitude;
-                if (SingletonBehaviour<PlayerMove>.Instance.speed > 0)
-                    cameraTimeToGoal = objectToCameraDistance / SingletonBehaviour<PlayerMove>.Instance.speed;
+                objectToCameraDistance = (EndPoint.position - PlayerMove.Instance.movableTargetOnSpline).magnitude;
+                if (PlayerMove.Instance.speed > 0)
+                    cameraTimeToGoal = objectToCameraDistance / PlayerMove.Instance.speed;
                 else
                     cameraTimeToGoal = float.MaxValue;
                 endPointDistance = EndPoint.localPosition.z - _object.localPosition.z;
                 objectTimeToGoal = endPointDistance / objectVelocity;
-                if(SingletonBehaviour<PlayerMove>.Instance.speed > 0)
-                    objectVelocity = endPointDistance * SingletonBehaviour<PlayerMove>.Instance.speed / objectToCameraDistance;
+                if(PlayerMove.Instance.speed > 0)
+                    objectVelocity = endPointDistance * PlayerMove.Instance.speed / objectToCameraDistance;
 
                 _object.position += (EndPoint.position - _object.position).normalized * objectVelocity*Time.deltaTime;
 

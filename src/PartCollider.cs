@@ -8,11 +8,11 @@ public class PartCollider : MonoBehaviour
 {
     void OnTriggerEnter(Collider other)
     {
-        SingletonBehaviour<CharacterCollision>.Instance.OnPartCollisionEnter(name, other);
+        CharacterCollision.Instance.OnPartCollisionEnter(name, other);
     }
 
     void OnTriggerStay(Collider other)
     {
-        SingletonBehaviour<CharacterCollision>.Instance.OnPartCollisionStay(name, other);
+        CharacterCollision.Instance.OnPartCollisionStay(name, other);
     }
 }

@@ -229,7 +229,7 @@ public class PurchasesManager : MonoBehaviour
 		}
         UserData.Save();
         // The achievements page is in the menu only; a diamond bought in the game has none.
-        if (SingletonBehaviour<MenuAchivments>.Instance != null)
-            SingletonBehaviour<MenuAchivments>.Instance.setAchivments();
+        if (MenuAchivments.Instance != null)
+            MenuAchivments.Instance.setAchivments();
 	}
 }

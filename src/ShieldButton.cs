@@ -8,6 +8,6 @@ public class ShieldButton : MonoBehaviour
 {
     void OnClick()
     {
-        SingletonBehaviour<CharacterManager>.Instance.AddPowerUp(CollectableManager.PowerUpType.Immortality);
+        CharacterManager.Instance.AddPowerUp(CollectableManager.PowerUpType.Immortality);
     }
 }

@@ -25,12 +25,12 @@ public class TowerController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // Stops the clip partway when animationLength is below 1, and also once the player dies.
-        if (animation["Take 001"].time > animation["Take 001"].length * animationLength || SingletonBehaviour<PlayerMove>.Instance.IsDead)
+        if (animation["Take 001"].time > animation["Take 001"].length * animationLength || PlayerMove.Instance.IsDead)
         {
             animation.Stop();
         }
         // The clip loops by being restarted, and a bullet hidden by a hit is shown again first.
-        if (!animation.isPlaying && !SingletonBehaviour<PlayerMove>.Instance.IsDead)
+        if (!animation.isPlaying && !PlayerMove.Instance.IsDead)
         {
             if(restart)
             {
