@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Achievements, missions and the test dialog (issue 9).
+/// Achievements, missions and the test dialog.
 /// </summary>
 public class AchievementTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The bonus level (issue 8): entering through its trigger, flying, and leaving when its time ends.
+/// The bonus level: entering through its trigger, flying, and leaving when its time ends.
 /// </summary>
 public class BonusLevelTests
 {

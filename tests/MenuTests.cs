@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The menu's jobs (issue 4, and issue 3's start on the root page), tapped as a user does.
+/// The menu's jobs, and the start on the root page, tapped as a user does.
 /// </summary>
 public class MenuTests
 {

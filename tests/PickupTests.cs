@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Pickups, power-ups, obstacles and death (issue 7), run into on the track.
+/// Pickups, power-ups, obstacles and death, run into on the track.
 /// </summary>
 public class PickupTests
 {

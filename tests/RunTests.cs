@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The run's jobs (issue 6, issue 3's run, issue 5's upgrades in the run), played from the menu.
+/// The run's jobs, the upgrades in the run among them, played from the menu.
 /// </summary>
 public class RunTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shop's jobs (issue 5.1 to 5.3): upgrades, jetpack tiers, coin and diamond packs.
+/// The shop's jobs: upgrades, jetpack tiers, coin and diamond packs.
 /// </summary>
 public class ShopTests
 {
