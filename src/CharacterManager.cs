@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using System.Collections;
 
-[AddComponentMenuAttribute("")]
+[AddComponentMenu("")]
 public class CharacterManager : SingletonBehaviour<CharacterManager>
 {
     #region OBIEKTY
@@ -220,7 +220,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
             Hud.RemoveHeart();
         }
 
-        bool died = Life == 0 ? true : false;
+        bool died = Life == 0;
         Hud.UpdatePlayerStats(died, Life, MaxLife);
         return !died;
     }
@@ -333,8 +333,7 @@ public class CharacterManager : SingletonBehaviour<CharacterManager>
 
    public bool IsUfoPlaying()
    {
-        var found = false;
-       return found;
+       return false;
    }
 
     public void ResetModel()

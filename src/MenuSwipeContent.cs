@@ -137,9 +137,8 @@ public class MenuSwipeContent : Touchable
     public void moveToPosition(float z)
     {
         // The sign is flipped, so callers pass the distance in the opposite direction to local z.
-        float z1 = -z;
         StopCoroutine("AnimatetoPosition");
-        StartCoroutine("AnimatetoPosition", z1);
+        StartCoroutine("AnimatetoPosition", -z);
     }
 
     IEnumerator AnimatetoPosition(float z)

@@ -74,7 +74,7 @@ public class MovingObstacle : MonoBehaviour {
             endPointDistance = (StartPoint - EndPoint.localPosition).magnitude;
             objectVelocity = speed;
             // Abs keeps the travel time positive for either direction of the object.
-            objectTimeToGoal = endPointDistance / objectVelocity; objectTimeToGoal = Mathf.Abs(objectTimeToGoal);
+            objectTimeToGoal = Mathf.Abs(endPointDistance / objectVelocity);
             foreach (var coll in gameObject.GetComponentsInChildren<Collider>())
             {
                 coll.enabled = true;

@@ -58,12 +58,9 @@ public class UiTestDialog : MonoBehaviour
 	{
 		string text = "G=" + ls.GetCurrentGroup() + " L=" + ls.GetCurrentLevel();
 		text = text + " stars:" + ls.GetLevelStars();
-		string text2 = text;
-		text = text2 + " low:" + ls.GetLowestLevelScore() + " high:" + ls.GetHighestLevelScore();
-		text2 = text;
-		text = text2 + " grp-low:" + ls.GetGroupAggregatedLowestScore() + " grp-high:" + ls.GetGroupAggregatedHighestScore();
-		text2 = text;
-		text = text2 + " all-low:" + ls.GetAggregatedLowestScore() + " all-high:" + ls.GetAggregatedHighestScore();
+		text = text + " low:" + ls.GetLowestLevelScore() + " high:" + ls.GetHighestLevelScore();
+		text = text + " grp-low:" + ls.GetGroupAggregatedLowestScore() + " grp-high:" + ls.GetGroupAggregatedHighestScore();
+		text = text + " all-low:" + ls.GetAggregatedLowestScore() + " all-high:" + ls.GetAggregatedHighestScore();
 		// "x" marks a locked level, "v" an unlocked one.
 		text = text + " lock[" + (ls.IsLocked() ? "x]" : "v]");
 		Debug.Log(text);
