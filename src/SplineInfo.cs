@@ -66,20 +66,16 @@ public class SplineInfo
 
     public Quaternion getRotation(int splineMeshNum, int spline, float distance, Transform localWorld)
     {
-        float length = lengths[splineMeshNum][spline];
         float[] progress = progresses[splineMeshNum][spline];
         Vector3[] interpolated = interpolatedPoints[splineMeshNum][spline];
 
-        int idx = interpolated.Length / 2;
-        idx = getIdx(0, progress.Length - 1, distance, progress);
+        int idx = getIdx(0, progress.Length - 1, distance, progress);
 
         if (idx > 0)
             --idx;
 
         Quaternion rotation = Quaternion.identity;
         Vector3 right;
-
-        int piecesDelimiter = progress.Length / Pieces;
 
         var localForward = localWorld.right;
         var localRight = localWorld.up;
@@ -222,9 +218,7 @@ public class SplineInfo
         float[] progress = progresses[splineMeshNum][spline];
         Vector3[] interpolated = interpolatedPoints[splineMeshNum][spline];
 
-        int idx = progress.Length / 2;
-
-        idx = getIdx(0, progress.Length - 1, distance, progress);
+        int idx = getIdx(0, progress.Length - 1, distance, progress);
 
         if (idx > 0)
             --idx;
@@ -243,14 +237,10 @@ public class SplineInfo
 
     public float GetRelativeDistance(int splineMeshNum, int spline, float distance, int nextSpline)
     {
-        float length = 0;
-        float[] progress;
-        float[] nextProgress;
-        progress = progresses[splineMeshNum][spline];
-        length = lengths[splineMeshNum][spline];
-        nextProgress = progresses[splineMeshNum][nextSpline];
-        int idx = progress.Length / 2;
-        idx = getIdx(0, progress.Length - 1, distance, progress);
+        float[] progress = progresses[splineMeshNum][spline];
+        float length = lengths[splineMeshNum][spline];
+        float[] nextProgress = progresses[splineMeshNum][nextSpline];
+        int idx = getIdx(0, progress.Length - 1, distance, progress);
         if (idx > 0)
             --idx;
 
@@ -261,7 +251,6 @@ public class SplineInfo
 
         float localDistanceRatio = (distance - progress[idx]) / localDelta;
 
-        float relativeDistance = distance - progress[idx];
         float relativeRatio = nextProgress[idx] + localDistanceRatio * (nextProgress[idx + 1] - nextProgress[idx]);
         return relativeRatio;
     }
@@ -269,10 +258,8 @@ public class SplineInfo
     public Vector3 GetNormalizedPosition(int splineMeshNum, int spline, float ratio)
     {
         float length = lengths[splineMeshNum][spline];
-          float distance = length * ratio;
         bool ss;
-        return getPos(splineMeshNum,spline, length *
-            ratio, out ss);
+        return getPos(splineMeshNum,spline, length * ratio, out ss);
     }
 
     public Vector3 getPos(int splineMeshNum,int spline, float distance, out bool success)
@@ -281,8 +268,7 @@ public class SplineInfo
         float length = lengths[splineMeshNum][spline];
         float[] progress = progresses[splineMeshNum][spline];
         Vector3[] interpolated = interpolatedPoints[splineMeshNum][spline];
-        int idx = progress.Length / 2;
-        idx = getIdx(0, progress.Length - 1, distance, progress);
+        int idx = getIdx(0, progress.Length - 1, distance, progress);
         if (idx > 0)
             --idx;
 
@@ -302,7 +288,7 @@ public class SplineInfo
 public class SplineManager
 {
     private static SplineManager mgr;
-    static int num = 3;
+    static int laneCount = 3;
     Dictionary<Guid, SplineInfo> segments = new Dictionary<Guid, SplineInfo>();
 
     private SplineManager()
@@ -334,15 +320,15 @@ public class SplineManager
                 List<Vector3[,]> localSplines = new List<Vector3[,]>();
                 var splines = m.RelatedNode.GetComponentsInChildren<Transform>();
                 int counter = 0;
-                List<Vector3[]> vector3 = new List<Vector3[]>();
+                List<Vector3[]> orientations = new List<Vector3[]>();
                 foreach (var spline in splines)
                 {
                     if (spline.tag == "SplineMesh")
                     {
                     counter++;
-                    Vector3 vet=-(m.RelatedNode.transform.position);
-                    localSplines.Add(ImportSpline.GetWaypoints(spline.gameObject.GetComponent<MeshFilter>().mesh,num,spline,vet));
-                    vector3.Add(new Vector3[] { m.RelatedNode.transform.right, m.RelatedNode.transform.up, m.RelatedNode.transform.forward });
+                    Vector3 offset=-(m.RelatedNode.transform.position);
+                    localSplines.Add(ImportSpline.GetWaypoints(spline.gameObject.GetComponent<MeshFilter>().mesh,laneCount,spline,offset));
+                    orientations.Add(new Vector3[] { m.RelatedNode.transform.right, m.RelatedNode.transform.up, m.RelatedNode.transform.forward });
                     }
                 }
                 var all = localSplines.First();
@@ -350,26 +336,26 @@ public class SplineManager
                 foreach (var sp in localSplines.Skip(1))
                 {
 
-                    Vector3[,] tmento = new Vector3[all.GetLength(0), all.GetLength(1) + sp.GetLength(1)];
-                    for (int j = 0; j < tmento.GetLength(0); j++)
+                    Vector3[,] merged = new Vector3[all.GetLength(0), all.GetLength(1) + sp.GetLength(1)];
+                    for (int j = 0; j < merged.GetLength(0); j++)
                     {
                         for (int i = 0; i < all.GetLength(1); i++)
                         {
-                            tmento[j, i] = all[j, i];
+                            merged[j, i] = all[j, i];
                         }
-                        for (int i = all.GetLength(1); i < tmento.GetLength(1); i++)
+                        for (int i = all.GetLength(1); i < merged.GetLength(1); i++)
                         {
-                            tmento[j, i] = sp[j, i - all.GetLength(1)];
+                            merged[j, i] = sp[j, i - all.GetLength(1)];
                         }
                     }
-                    all = tmento;
+                    all = merged;
                     
                    }
                localSplines.Clear();
                 localSplines.Add(all);
                 if (counter > 0)
                 {
-                    segments.Add(m.nodeIdentifier, new SplineInfo(localSplines,counter){Pieces=counter,worldOrientation=vector3});
+                    segments.Add(m.nodeIdentifier, new SplineInfo(localSplines,counter){Pieces=counter,worldOrientation=orientations});
                 }
                 return segments[m.nodeIdentifier];
             }
