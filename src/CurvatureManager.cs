@@ -21,7 +21,7 @@ public class CurvatureManager : SingletonBehaviour<CurvatureManager>
     
     public float nextChangeTimer;
     public float nextHorizontalCurve;
-    float horizontalStartPosition;
+    float horizontalDirection;
 
     public float currentSpeed;
     
@@ -98,11 +98,11 @@ public class CurvatureManager : SingletonBehaviour<CurvatureManager>
 						
 				if(nextHorizontalCurve < offset.x)
 				{ 
-					horizontalStartPosition = -1; 
+					horizontalDirection = -1; 
 				}
 				else 
 				{
-					horizontalStartPosition = 1;
+					horizontalDirection = 1;
 				}
 			}
 
@@ -112,8 +112,8 @@ public class CurvatureManager : SingletonBehaviour<CurvatureManager>
 
 				// Moves by deltaTime × speed units toward the target, then clamps so it never
 				// overshoots.
-				offset.x = Mathf.Lerp(offset.x, offset.x + horizontalStartPosition, percent);
-                if (horizontalStartPosition == -1)
+				offset.x = Mathf.Lerp(offset.x, offset.x + horizontalDirection, percent);
+                if (horizontalDirection == -1)
                 {
                     if (offset.x < nextHorizontalCurve)
                     {

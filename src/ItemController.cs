@@ -30,10 +30,10 @@ public class ItemController : MenuButton
     public static bool diamondlvl = false;
 	
 	void Start () {
-        Transform t1 = transform.FindChild("InfoPrice");
-		if(t1 != null) 
+        Transform infoPrice = transform.FindChild("InfoPrice");
+		if(infoPrice != null) 
 		{
-			PriceText = t1.GetComponent < TextMesh >();
+			PriceText = infoPrice.GetComponent < TextMesh >();
 		}
 		Prepare();
 		SetItemlevel(itemLevel);
@@ -170,8 +170,8 @@ public class ItemController : MenuButton
         // While diamondlvl is set, price and level are reread every frame.
         if (diamondlvl)
         {
-            Transform t1 = transform.FindChild("InfoPrice");
-            if (t1 != null) { PriceText = t1.GetComponent<TextMesh>(); }
+            Transform infoPrice = transform.FindChild("InfoPrice");
+            if (infoPrice != null) { PriceText = infoPrice.GetComponent<TextMesh>(); }
             Prepare();
             SetItemlevel(itemLevel);
         }
