@@ -74,17 +74,15 @@ public class GameManager : SingletonBehaviour<GameManager>
     /// </summary>
     void OnDestroy()
     {
-        {
-            Debug.Log("Coins:" + Hud.Coins);
-            UserData.coins += Hud.Coins;
-            UserData.raceCoins = Hud.Coins;
-            UserData.racePoints = Hud.Score;
+        Debug.Log("Coins:" + Hud.Coins);
+        UserData.coins += Hud.Coins;
+        UserData.raceCoins = Hud.Coins;
+        UserData.racePoints = Hud.Score;
 
-            Hud.Score = 0;
-            Hud.Coins = 0;
+        Hud.Score = 0;
+        Hud.Coins = 0;
 
-            UserData.Save();
-        }
+        UserData.Save();
     }
 
     private void UpdateSpeed()
