@@ -3,8 +3,8 @@ using UnityEngine;
 public class ImportSpline
 {
     /// <summary>
-    /// Reads a spline mesh: its vertices hold laneCount lanes one after another, lane 0 the leftmost.
-    /// Result [lane, point] is the vertex in world space plus offset.
+    /// Reads a spline mesh: its vertices hold laneCount lanes one after another, lane 0 the
+    /// leftmost. Result [lane, point] is the vertex in world space plus offset.
     /// </summary>
     public static Vector3[,] GetWaypoints(Mesh mesh, int laneCount, Transform spline, Vector3 offset)
     {
